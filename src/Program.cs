@@ -9,6 +9,7 @@ namespace Quarerio.Utils.CollectAllSQL
         private static StreamWriter sw;
         static void Main(string[] args)
         {
+            Encoding.RegisterProvider(CodePagesEncodingProvider.Instance);
             string curDir = Directory.GetCurrentDirectory();
             // Minute precision means a rerun within the same minute overwrites the earlier result.
             string cresultName = String.Format("CollectedSQL_{0}.sql", DateTime.Now.ToString("yyyyMMdd_HHmm"));
